@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Proyecto26;
 using UnityEngine;
 using LitJson;
-using VelmeRel;
 
 
 namespace Ixberex

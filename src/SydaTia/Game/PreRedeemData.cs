@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using QFramework;
 using Ixberex;
 using QuickEngine.Extensions;
 using UnityEngine.UI;

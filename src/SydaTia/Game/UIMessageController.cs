@@ -1,6 +1,5 @@
 using Ixberex;
 using UnityEngine;
-using QFramework;
 using QuickEngine.Extensions;
 
 namespace SydaTia.Game
