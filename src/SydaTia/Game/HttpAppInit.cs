@@ -5,7 +5,8 @@ using UnityEngine.UI;
 namespace SydaTia.Game
 {
     /// <summary>
-    /// This object persists across scene loads. Its update hooks are empty.
+    /// This object persists across scene loads. Start creates and starts the game's services, and
+    /// LateUpdate pulls the server time again every m_TimeInterval seconds.
     /// </summary>
     public class HttpAppInit : MonoBehaviour
     {
@@ -18,12 +19,26 @@ namespace SydaTia.Game
 
         void Start()
         {
-
+            TSingleton<CreditServerMgr>.S.Init();
+            DataClassHandler<CreditLocalData>.EnableAutoSave();
+            DataClassHandler<CreditJackpotData>.EnableAutoSave();
+            new PreRedeemDataMgr();
+            UIDataModule.RegisterAllPanel();
+            TSingleton<PreRedeemModuleMgr>.S.Init();
+            TMonoSingleton<UIMessageController>.S.Init();
+            TSingleton<HttpRequest>.S.InitDataPull();
+            TSingleton<CreditServerMgr>.S.InitUserInfo(null);
+            TSingleton<CreditRemoteConfMgr>.S.Init("all");
         }
 
         void LateUpdate()
         {
-
+            tempTime += Time.unscaledDeltaTime;
+            if (tempTime >= m_TimeInterval)
+            {
+                tempTime = 0;
+                TSingleton<HttpRequest>.S.InitDataPull();
+            }
         }
     }
 }
