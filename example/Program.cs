@@ -14,7 +14,6 @@ class Program
         CreditHttpConfig.serverUrl = server.Start();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-example-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Application.persistentDataPath);
-        Application.logMessageReceived += (text, stack, type) => Console.WriteLine("[" + type + "] " + text);
         Console.WriteLine("stand-in server at " + server.Url);
 
         new GameObject("HttpAppInit").AddComponent<HttpAppInit>();

@@ -223,7 +223,7 @@ namespace Ixberex
         }
 
         // 提交任务奖励
-        public void MissionSubmit(string missionId, int bonus = 0, int cost = 0, int multiple = 1, bool showDouble = false)
+        public void MissionSubmit(string missionId, int bonus = 0, int cost = 0, int multiple = 1, bool showDouble = false, int parentLev = 0, int missionType = 0, int stage = 0)
         {
             if (string.IsNullOrEmpty(DataClassHandler<CreditLocalData>.data.userId))
                 return;
@@ -269,7 +269,7 @@ namespace Ixberex
                         TSingleton<SydaTia.Game.CreditTaskMgr>.S.HandleMissionFailed(data.code, missionId);
                     }
                         
-                }, bonus, cost, multiple);
+                }, bonus, cost, multiple, parentLev, missionType, stage);
         }
         public void MissionSubmit(string missionId, Action<CreditHttpPortData.Mission_Submit.SubData> callback, int bonus = 0, int cost = 0, int multiple = 1)
         {

@@ -161,6 +161,9 @@ namespace Ixberex {
         }
 
         void GoComplete() {
+            if (m_PreRedeemRcTask.m_IdTaskType == (int)SydaTia.Game.PreRedeemTaskType.Video) {
+                CustomExtensions.PlayAd("preredeem_task", ok => { if (ok) EventSystem.S.Send(SydaTia.Game.PreRedeemEventId.TaskTargetSumAdd, (SydaTia.Game.PreRedeemTaskType)m_PreRedeemRcTask.m_IdTaskType); }, "Reward0", "PreRedeemTask");
+            }
         }
     }
 }

@@ -258,6 +258,7 @@ namespace SydaTia.Game
 		public void ResetActivityData()
 		{
 			m_LstRewardItemData.Clear();
+			m_DicRewardItemData = null;
 			SetDataDirty();
 		}
 	}

@@ -1,0 +1,14 @@
+using Ixberex;
+
+namespace SydaTia.Game
+{
+    public enum GamePlayMode
+    {
+        ClassicMode,
+    }
+
+    public class GameWorldMgr : TSingleton<GameWorldMgr>
+    {
+        public GamePlayMode CurrentMode { get; set; } = GamePlayMode.ClassicMode;
+    }
+}
