@@ -158,7 +158,7 @@ namespace Ixberex
                 callback?.Invoke(reply);
             },
             error => callback?.Invoke(Fail<T>(error.Message)))
-            .Catch(e => Debug.LogError(route + ": " + e));
+            .Catch(e => Debug.LogException(e));
         }
 
         private static T Fail<T>(string error) where T : Reply, new()
