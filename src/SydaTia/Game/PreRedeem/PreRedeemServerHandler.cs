@@ -81,14 +81,7 @@ namespace SydaTia.Game
 
         public void GetCashConponWithdraw(string real_name, string id_card, string pay_remark, string ticket_record_id, Action<CreditHttpPortData.GetCashConponWithdraw.DataReceive> result)
         {
-            TSingleton<CreditServerMgr>.S.GetCashConponWithdraw(DataClassHandler<CreditLocalData>.data.userId, real_name, id_card, pay_remark, ticket_record_id, (data) =>
-            {
-                result?.Invoke(data);
-                if (data != null && data.code == 0)
-                {
-                    PullCashConpon();
-                }
-            });
+            TSingleton<CreditServerMgr>.S.GetCashConponWithdraw(DataClassHandler<CreditLocalData>.data.userId, real_name, id_card, pay_remark, ticket_record_id, result);
         }
     }
 }
