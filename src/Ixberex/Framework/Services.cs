@@ -157,7 +157,7 @@ namespace Ixberex
             {
                 Log.w("GetTexture failed: " + url + " " + error.Message);
                 callback(null);
-            });
+            }).Catch(e => Debug.LogException(e));
         }
     }
 

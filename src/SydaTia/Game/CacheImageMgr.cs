@@ -107,7 +107,7 @@ namespace SydaTia.Game
 
 		string GetPathByName(string fileName, string name) 
 		{
-			// The fileName subfolder is not created here, so writes fail unless it already exists.
+			// SaveTex2Local creates the fileName subfolder before it writes.
 			return Path.Combine(path, fileName, name);
 		}
 
@@ -122,6 +122,7 @@ namespace SydaTia.Game
 			{
 				byte[] bytes = tex.EncodeToPNG();
 
+				Directory.CreateDirectory(GetPathByName(fileName));
 				File.WriteAllBytes(GetPathByName(fileName, name), bytes);
 			}
 		}
