@@ -111,13 +111,17 @@ namespace CreditServer
             }
 
             int status = 200;
-            string text;
+            string text = null;
+            byte[] image = null;
             string route = ctx.Request.Url.AbsolutePath.Trim('/');
+            string imagePath = Path.Combine(AppContext.BaseDirectory, "CreditServerData", "img", Path.GetFileName(route));
             try
             {
                 Func<JsonData, object> handler;
                 if (route == "remote_config" && ctx.Request.HttpMethod == "GET")
                     text = RemoteConfig(ctx.Request.QueryString["key"]);
+                else if (route.StartsWith("img/") && ctx.Request.HttpMethod == "GET" && File.Exists(imagePath))
+                    image = File.ReadAllBytes(imagePath);
                 else if (ctx.Request.HttpMethod == "POST" && m_Routes.TryGetValue(route, out handler))
                     text = Dispatch(handler, new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd());
                 else
@@ -134,9 +138,9 @@ namespace CreditServer
 
             try
             {
-                byte[] bytes = Encoding.UTF8.GetBytes(text);
+                byte[] bytes = image ?? Encoding.UTF8.GetBytes(text);
                 ctx.Response.StatusCode = status;
-                ctx.Response.ContentType = "application/json; charset=utf-8";
+                ctx.Response.ContentType = image != null ? "image/png" : "application/json; charset=utf-8";
                 ctx.Response.ContentLength64 = bytes.Length;
                 ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 ctx.Response.Close();

@@ -119,10 +119,10 @@ namespace SydaTia.Game
                 TipsBase tb = go.GetComponent<TipsBase>();
                 // The world position is kept when reparenting under m_Root.
                 go.transform.SetParent(m_Root, true);
-                tb.Init(this, args);
                 // Only tips in this list receive Trick and can be recycled through
-                // Recycle(TipsBase).
+                // Recycle(TipsBase), so a tip that closes itself in Init is listed first.
                 m_TipsBase.Add(tb);
+                tb.Init(this, args);
             }
         }
 
