@@ -131,7 +131,7 @@ namespace SydaTia.Game
                                 }
                                 else
                                 {
-                                    TSingleton<FloatMessage>.S.ShowMsg(result.msg);
+                                    TSingleton<FloatMessage>.S.ShowMsg(Uri.UnescapeDataString(result.msg));
                                 }
                             }
 
