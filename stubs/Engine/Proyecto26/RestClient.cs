@@ -1,6 +1,5 @@
 // Stand-in for the RestClient for Unity library (Proyecto26): synchronous HTTP through HttpClient, answered by a settled RSG promise.
 using System;
-using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -15,7 +14,6 @@ namespace Proyecto26
         public string Method = "GET";
         public string BodyString;
         public string ContentType = "application/json";
-        public Dictionary<string, string> Headers = new Dictionary<string, string>();
         public int Timeout;
     }
 
@@ -60,20 +58,6 @@ namespace Proyecto26
             {
                 using HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(options.Method ?? "GET"), options.Uri);
                 string contentType = options.ContentType ?? "application/json";
-                if (options.Headers != null)
-                {
-                    foreach (KeyValuePair<string, string> header in options.Headers)
-                    {
-                        if (header.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
-                        {
-                            contentType = header.Value;
-                        }
-                        else
-                        {
-                            request.Headers.TryAddWithoutValidation(header.Key, header.Value);
-                        }
-                    }
-                }
                 if (options.BodyString != null)
                 {
                     request.Content = new ByteArrayContent(Encoding.UTF8.GetBytes(options.BodyString));

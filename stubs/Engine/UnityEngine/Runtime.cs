@@ -79,7 +79,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float dt)
@@ -88,7 +87,6 @@ namespace UnityEngine
             deltaTime = dt * timeScale;
             unscaledTime += dt;
             time += deltaTime;
-            frameCount++;
         }
     }
 
@@ -192,8 +190,6 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void SetInt(string key, int value) => SetString(key, value.ToString());
 
         public static void SetString(string key, string value)
@@ -207,17 +203,6 @@ namespace UnityEngine
             string json = JsonSerializer.Serialize(Values);
             File.WriteAllText(s_File, json);
         }
-    }
-
-    public class TextAsset : Object
-    {
-        public TextAsset(string text)
-        {
-            this.text = text;
-        }
-
-        public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     public static class Resources

@@ -33,7 +33,6 @@ namespace UnityEngine
 
         public int childCount => m_Children.Count;
 
-        public Transform GetChild(int index) => m_Children[index];
 
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
