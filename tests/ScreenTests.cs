@@ -190,6 +190,9 @@ public class ScreenTests : GameTest
             Assert.Equal(new[] { 1, i >= 1 ? 1 : 0, i >= 2 ? 1 : 0, i + 1 },
                 new[] { data.clickToChangePropCount, data.refreshPropCount, data.clickClearPropCount, closed });
         }
+        Step();
+        Restart();
+        Assert.Equal(1, TSingleton<GameDataMgr>.S.GetClassicModeData().clickClearPropCount);
     }
 
     [Fact]

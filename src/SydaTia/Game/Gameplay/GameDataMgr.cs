@@ -4,6 +4,11 @@ namespace SydaTia.Game
 {
     public class GameDataMgr : TSingleton<GameDataMgr>
     {
+        public override void OnSingletonInit()
+        {
+            DataClassHandler<ClassicModeData>.EnableAutoSave();
+        }
+
         public ClassicModeData GetClassicModeData()
         {
             return DataClassHandler<ClassicModeData>.data;
