@@ -18,7 +18,6 @@ namespace Ixberex
     public class AbstractPanel : MonoBehaviour
     {
         private readonly List<KeyValuePair<int, OnEvent>> m_Events = new List<KeyValuePair<int, OnEvent>>();
-        private bool m_IsInited;
         private bool m_IsClosed;
 
         internal int uiID { get; set; }
@@ -81,9 +80,8 @@ namespace Ixberex
 
         internal void DoOpen(bool first, object[] args)
         {
-            if (!m_IsInited)
+            if (first)
             {
-                m_IsInited = true;
                 OnUIInit();
             }
             OnPanelOpen(args);
