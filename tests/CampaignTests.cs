@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Ixberex;
 using SydaTia.Game;
 using UnityEngine;
@@ -102,10 +103,10 @@ public class CampaignTests : GameTest
         Assert.Empty(Coupons);
 
         Grant("ticket_2");
+        Assert.Equal(0.5, Coupons.Single().ticket_value);
         Clips.GetRewardItemData(2).m_CurClipSum = 5;
         Pull();
         Assert.Equal(5, Clips.GetRewardItemData(2).m_CurClipSum);
-        Assert.Equal(0.5, Coupons.Single().ticket_value);
 
         // saved progress of an earlier period
         data.m_ActivityStartTime = "1";
@@ -193,13 +194,16 @@ public class CampaignTests : GameTest
         for (int i = 0; i < 50 && Asked() == 0; i++)
             wheel.CalcuNextRewardIndex();
         Assert.Contains(wheel.m_NextRewardIndex, new[] { 0, 4 });
-        Pull();
         Assert.Equal(0.3, Coupons.Single().ticket_value);
 
         // the unused coupon of that ticket makes the server refuse the fragment
         int asked = Asked();
         Assert.Subset(new HashSet<int> { 2, 6 }, Picks(wheel));
         Assert.True(Asked() > asked);
+
+        var draw = typeof(PreRedeemWheelData).GetMethod("GetFakeRandomIndex", BindingFlags.NonPublic | BindingFlags.Instance);
+        var drawn = Enumerable.Range(0, 40).Select(_ => draw.Invoke(wheel, new object[] { new Dictionary<int, int> { { 5, 1 }, { 6, 1 } } }));
+        Assert.Equal(new object[] { 5, 6 }, drawn.Distinct().OrderBy(k => k));
     }
 
     [Fact]
@@ -245,26 +249,30 @@ public class CampaignTests : GameTest
         Grant("ticket_1");
         Grant("ticket_4");
         TSingleton<CreditServerMgr>.S.MissionSubmit("x", bonus: 5000);
-        Pull();
         UIMgr.S.OpenTopPanel(PreRedeemUIID.PreRedeemExchangePanel);
         var group = Panel<PettyWithdrawGroup>();
         PettyWithdrawItem Item(int i) => Get<List<GameObject>>(group, "m_ObjItems")[i].GetComponent<PettyWithdrawItem>();
-        void Redeem(int i)
+        void Redeem(int i, long clock = 0)
         {
             Get<Button>(Item(i), "m_BtnOK").Click();
             var confirm = Panel<WithdrawConfirmPanel>();
             Get<InputField>(confirm, "m_InputName").text = "张三";
             Get<InputField>(confirm, "m_InputIDCard").text = "110101199001011234";
+            Server.TimeOffset = clock;
             Get<Button>(confirm, "m_BtnWithdraw").Click();
         }
 
-        // today's rate not fetched yet: the server refuses the 5 yuan coupon
-        Redeem(1);
+        // today's rate is known from the start: the game refuses the 5 yuan coupon itself
+        Get<Button>(Item(1), "m_BtnOK").Click();
+        Assert.Contains("你的金币不足50000,无法进行提现", Logs);
+        Assert.Null(Panel<WithdrawConfirmPanel>());
+
+        // the server refuses a coupon past its validity
+        Redeem(0, 14 * 86400);
+        Assert.Contains("coupon not valid today", Logs);
         Assert.Equal("5000", User.strPt);
         Assert.DoesNotContain(Coupons, c => c.is_used);
-        Assert.Contains(Logs, l => l.StartsWith("not enough coins"));
 
-        TSingleton<CreditServerMgr>.S.GetWithdrawInfos();
         Redeem(0);
         Assert.Contains("提现成功", Logs);
         Assert.Equal("2000", User.strPt);
@@ -272,11 +280,6 @@ public class CampaignTests : GameTest
         Assert.Null(Panel<WithdrawConfirmPanel>());
         Assert.Equal("已使用", Get<Text>(Item(0), "m_TxtBtn").text);
         Assert.False(Get<Button>(Item(0), "m_BtnOK").interactable);
-
-        Get<Button>(Item(1), "m_BtnOK").Click();
-        Assert.Contains("你的金币不足50000,无法进行提现", Logs);
-        Assert.Null(Panel<WithdrawConfirmPanel>());
-        Assert.Equal("2000", User.strPt);
         Assert.False(Coupons.Single(c => c.ticket_value == 5).is_used);
     }
 }

@@ -411,6 +411,7 @@ namespace CreditServer
             var coupon = m_Coupons.FirstOrDefault(c => c.Id == id);
             Refuse(coupon == null || coupon.UserId != user.Id, NotFound, "unknown coupon");
             Refuse(coupon.Used, Refused, "coupon already used");
+            Refuse(string.CompareOrdinal(Date(Now), coupon.From) < 0 || string.CompareOrdinal(Date(Now), coupon.To) >= 0, Refused, "coupon not valid today");
             var req = AddRequest(user, "coupon", coupon.TicketId, (long)Math.Round(coupon.Value * m_Withdraw.exchange_rate));
             coupon.Used = true;
             coupon.WithdrawId = (string)req["request_id"];

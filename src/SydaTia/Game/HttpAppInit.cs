@@ -28,6 +28,7 @@ namespace SydaTia.Game
             TMonoSingleton<UIMessageController>.S.Init();
             TSingleton<HttpRequest>.S.InitDataPull();
             TSingleton<CreditServerMgr>.S.InitUserInfo(null);
+            TSingleton<CreditServerMgr>.S.GetWithdrawInfos();
             TSingleton<CreditRemoteConfMgr>.S.Init("all");
         }
 

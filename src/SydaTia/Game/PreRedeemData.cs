@@ -809,8 +809,8 @@ namespace SydaTia.Game
 		}
 
 		/// <summary>
-		/// Weighted pick over value weights. Example: weights {A:3, B:5} give sum 8; a roll up to 3
-		/// picks A, above it B. Returns 0 if no entry is reached.
+		/// Weighted pick over value weights. Example: weights {A:3, B:5} give sum 8; a roll of 0–2
+		/// picks A, 3–7 B. Returns 0 if no entry is reached.
 		/// </summary>
 		int GetFakeRandomIndex(Dictionary<int, int> dic)
 		{
@@ -826,7 +826,7 @@ namespace SydaTia.Game
 			foreach (var item in dic)
 			{
 				cur += item.Value;
-				if ( index <= cur)
+				if ( index < cur)
 				{
 					reslut = item.Key;
 					break;

@@ -76,7 +76,14 @@ namespace SydaTia.Game
 
         public void GetCashConponRequest(string activity_id, string period_id, string user_id, string ticket_id, Action<CreditHttpPortData.GetCashConponRequest.DataReceive> result)
         {
-            TSingleton<CreditServerMgr>.S.GetCashConponRequest(activity_id, period_id, user_id, ticket_id, result);
+            TSingleton<CreditServerMgr>.S.GetCashConponRequest(activity_id, period_id, user_id, ticket_id, (data) =>
+            {
+                if (data != null && data.data.is_bingo)
+                {
+                    PullCashConpon();
+                }
+                result?.Invoke(data);
+            });
         }
 
         public void GetCashConponWithdraw(string real_name, string id_card, string pay_remark, string ticket_record_id, Action<CreditHttpPortData.GetCashConponWithdraw.DataReceive> result)
