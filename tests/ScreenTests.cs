@@ -60,6 +60,18 @@ public class ScreenTests : GameTest
 
     static void Click(object o, string field) => Get<Button>(o, field).Click();
 
+    /// <summary>A reward tip locks its close button and counts 3 seconds down on it before unlocking.</summary>
+    static void CloseUnlocksAfterCountdown(TipsBase tip)
+    {
+        Button close = Get<Button>(tip, "m_BtnClose");
+        Text label = Get<Text>(tip, "m_TxtClose");
+        Assert.Equal((false, "3"), (close.interactable, label.text));
+        Step(15);
+        Assert.Equal((false, "2"), (close.interactable, label.text));
+        Step(20);
+        Assert.Equal((true, "X"), (close.interactable, label.text));
+    }
+
     [Fact]
     public void SettingsSwitchTurnsSoundAndMusicOffAndOnAndOpensTheLinks()
     {
@@ -158,6 +170,7 @@ public class ScreenTests : GameTest
         Tip(TipsType.TipsPettyReward, 2, (Action)(() => closed++));
         var tip = Panel<TipsPettyReward>();
         Assert.Contains(item.m_Value.ToString(), Get<Text>(tip, "m_TxtDesc").text);
+        CloseUnlocksAfterCountdown(tip);
         Click(tip, "m_BtnDouble");
         Assert.Equal((before + 1, 1, false), (item.m_CurClipSum, closed, tip.gameObject.activeSelf));
         Step();
@@ -186,6 +199,7 @@ public class ScreenTests : GameTest
         for (int i = 0; i < types.Length; i++)
         {
             Tip(TipsType.TipsPropReward, types[i], (Action)(() => closed++));
+            CloseUnlocksAfterCountdown(Panel<TipsPropReward>());
             Click(Panel<TipsPropReward>(), "m_BtnDouble");
             Assert.Equal(new[] { 1, i >= 1 ? 1 : 0, i >= 2 ? 1 : 0, i + 1 },
                 new[] { data.clickToChangePropCount, data.refreshPropCount, data.clickClearPropCount, closed });

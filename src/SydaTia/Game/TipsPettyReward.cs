@@ -81,6 +81,7 @@ namespace SydaTia.Game
                 m_TxtDesc.text = string.Format("恭喜获得{0}元小额提现券碎片", rewardI.m_Value);
                 m_TxtSum.text = string.Format("已有该碎片:<color=#ff0000ff>{0}</color>", rewardI.m_CurClipSum);
                 m_AdView.ShowAd(0, -70, AdPosition.Bottom);
+                HandleCloseBtn();
             }
             else
             {

@@ -91,6 +91,7 @@ namespace SydaTia.Game
             m_TxtSum.text = "";
             
             m_AdView.ShowAd(0, -70, AdPosition.Bottom);
+            HandleCloseBtn();
         }
 
         private int m_CloseTimer = -1;
