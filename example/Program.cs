@@ -11,7 +11,7 @@ class Program
     static void Main()
     {
         using var server = new StandInServer();
-        CreditHttpConfig.serverUrl = server.Start();
+        CreditHttpConfig.cdnUrl = CreditHttpConfig.serverUrl = server.Start();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-example-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Application.persistentDataPath);
         Console.WriteLine("stand-in server at " + server.Url);

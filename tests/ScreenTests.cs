@@ -268,20 +268,21 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void CacheImageDownloadsOnceAndServesTheSecondRequestFromDisk()
+    public void CampaignPictureDownloadsOnceAndServesTheSecondRequestFromDisk()
     {
-        string url = Server.Url + "/img/blank.png", dir = Path.Combine(Application.persistentDataPath, "Cache");
-        byte[] png = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "CreditServerData", "img", "blank.png"));
+        var panel = new GameObject().AddComponent<PreRedeemPanel>();
+        string name = panel.RCPicture.ticket_btn, dir = Path.Combine(Application.persistentDataPath, "Cache");
+        byte[] png = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "CreditServerData", "img", "preredeem", name));
         Image first = new GameObject().AddComponent<Image>(), missing = new GameObject().AddComponent<Image>(), second = new GameObject().AddComponent<Image>();
-        TSingleton<CacheImageMgr>.S.SetIcon(first, url);
+        panel.SetImage(first, name, true);
         Assert.Equal(png, first.sprite.texture.EncodeToPNG());
         Assert.Equal(png, File.ReadAllBytes(Assert.Single(Directory.GetFiles(dir))));
-        TSingleton<CacheImageMgr>.S.SetIcon(missing, Server.Url + "/img/none.png");
+        panel.SetImage(missing, "1223/none.png", true);
         Assert.Null(missing.sprite);
         Assert.Single(Directory.GetFiles(dir));
 
         Server.Dispose();
-        TSingleton<CacheImageMgr>.S.SetIcon(second, url);
+        panel.SetImage(second, name, true);
         Assert.Equal(png, second.sprite.texture.EncodeToPNG());
     }
 }

@@ -114,13 +114,13 @@ namespace CreditServer
             string text = null;
             byte[] image = null;
             string route = ctx.Request.Url.AbsolutePath.Trim('/');
-            string imagePath = Path.Combine(AppContext.BaseDirectory, "CreditServerData", "img", Path.GetFileName(route));
+            string imagePath = Path.Combine(AppContext.BaseDirectory, "CreditServerData", route.Substring(route.IndexOf('/') + 1));
             try
             {
                 Func<JsonData, object> handler;
                 if (route == "remote_config" && ctx.Request.HttpMethod == "GET")
                     text = RemoteConfig(ctx.Request.QueryString["key"]);
-                else if (route.StartsWith("img/") && ctx.Request.HttpMethod == "GET" && File.Exists(imagePath))
+                else if (route.StartsWith("remoteconf_files/img/") && ctx.Request.HttpMethod == "GET" && File.Exists(imagePath))
                     image = File.ReadAllBytes(imagePath);
                 else if (ctx.Request.HttpMethod == "POST" && m_Routes.TryGetValue(route, out handler))
                     text = Dispatch(handler, new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd());

@@ -11,6 +11,11 @@ namespace Ixberex
         /// Base address of the credit server; every request goes to serverUrl + "/" + route.
         /// </summary>
         public static string serverUrl = "http://127.0.0.1:18086";
+
+        /// <summary>
+        /// Base address of the CDN that serves remote-config pictures (no trailing slash).
+        /// </summary>
+        public static string cdnUrl = "http://cdn.example";
     }
 
     public enum CreditEventID

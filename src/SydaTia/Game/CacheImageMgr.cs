@@ -127,6 +127,18 @@ namespace SydaTia.Game
 			}
 		}
 
+		/// <summary>
+		/// The cache file name of a URL: the hex of the MD5 of its UTF-8 bytes, the same in every
+		/// process (string.GetHashCode changes from one run to the next on .NET).
+		/// </summary>
+		string GetUrlId(string url)
+		{
+			using (var md5 = System.Security.Cryptography.MD5.Create())
+			{
+				return BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(url))).Replace("-", "");
+			}
+		}
+
 		public void SetIcon(Image image, string pictureUrl = null, bool nativesize = false, string fileName = "Cache") 
 		{
 			if (!string.IsNullOrEmpty(pictureUrl)) 
@@ -145,9 +157,7 @@ namespace SydaTia.Game
 					}
 				};
 				
-				// The cache file name comes from string.GetHashCode. On Mono this stays stable
-				// across runs, but two different URLs that collide will share one file.
-				DownLoad(pictureUrl, pictureUrl.GetHashCode().ToString(), fileName, action);
+				DownLoad(pictureUrl, GetUrlId(pictureUrl), fileName, action);
 			}
 		}
 
@@ -162,7 +172,7 @@ namespace SydaTia.Game
 						rawImage.texture = tex;
 					}
 				};
-				DownLoad(userurl, userurl.GetHashCode().ToString(), fileName, action);
+				DownLoad(userurl, GetUrlId(userurl), fileName, action);
 			}
 		}
 
@@ -187,7 +197,7 @@ namespace SydaTia.Game
 			if (!string.IsNullOrEmpty(userid)) 
 			{
 				string url = string.Format("http://graph.facebook.com/{0}/picture?type=large", userid);
-				string name = url.GetHashCode().ToString();
+				string name = GetUrlId(url);
 
 				if (!IsExistTarget(fileName, string.Format(m_PictureSuffix, name))) 
 				{
@@ -202,19 +212,19 @@ namespace SydaTia.Game
 
 		public void SetCDNIcon(Image image, string url, bool nativesize = true, string fileName = "Cache") 
 		{
-			url = "http://cdn.example/remoteconf_files/img/activity/" + url;
+			url = CreditHttpConfig.cdnUrl + "/remoteconf_files/img/activity/" + url;
 			SetIcon(image, url, nativesize, fileName);
 		}
 
 		public void SetPreRedeemCDNIcon(Image image, string url, bool nativesize = true, string fileName = "Cache") 
 		{
-            url = "http://cdn.example/remoteconf_files/img/preredeem/" + url;
+            url = CreditHttpConfig.cdnUrl + "/remoteconf_files/img/preredeem/" + url;
 			SetIcon(image, url, nativesize, fileName);
 		}
 
 		public void SetRedPacketIcon(Image image, string url, bool nativesize = true, string fileName = "Cache") 
 		{
-            url = "http://cdn.example/remoteconf_files/img/redpacket/" + url;
+            url = CreditHttpConfig.cdnUrl + "/remoteconf_files/img/redpacket/" + url;
 			SetIcon(image, url, nativesize, fileName);
 		}
 
