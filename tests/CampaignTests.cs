@@ -123,7 +123,8 @@ public class CampaignTests : GameTest
     public void VideoTaskGivesSpinsThenCoolsDownAsConfiguredUntilItsDailyCap()
     {
         Boot();
-        var row = OpenCampaign().GetComponentsInChildren<PreRedeemTaskItem>().Single();
+        var panel = OpenCampaign();
+        var row = panel.GetComponentsInChildren<PreRedeemTaskItem>().Single();
         Text label = Get<Text>(row, "m_TxtBtn"), countdown = Get<Text>(row, "m_TxtBtnCD");
         Button button = Get<Button>(row, "m_BtnOk");
         var wheel = PreRedeemDataMgr.GetPreRedeemWheelData();
@@ -151,6 +152,18 @@ public class CampaignTests : GameTest
             Clock(i == 0 ? 120 : 600);
             Step(1, 1f);
             Assert.Equal(i == 0 ? "00:59" : "04:59", countdown.text);
+            if (i == 1)
+            {
+                // a rebuild with a task type that has no table row drops the counting row, whose countdown stops
+                Rc.PreRedeemRCConf.m_LstRcTask.Add(new PreRedeemRcTask { m_IdKey = 2, m_IdTaskType = 99, m_Desc = "", m_TimesCanReceive = 1 });
+                EventSystem.S.Send(PreRedeemEventId.TaskCreat);
+                Step(2, 1f);
+                Assert.Equal("04:59", countdown.text);
+                var rows = panel.GetComponentsInChildren<PreRedeemTaskItem>();
+                Assert.Equal((2, null), (rows.Length, Get<Text>(rows[1], "m_TxtBtn").text));
+                row = rows[0];
+                (label, countdown, button) = (Get<Text>(row, "m_TxtBtn"), Get<Text>(row, "m_TxtBtnCD"), Get<Button>(row, "m_BtnOk"));
+            }
             Step(i == 0 ? 59 : 299, 1f);
         }
         Assert.Contains("Event: ad_watched preredeem_task", Logs);

@@ -235,7 +235,8 @@ public class ScreenTests : GameTest
 
         EventSystem.S.Send(CreditEventID.OnCreditWithdrawProgressed, true);
         Assert.Null(Panel<WithdrawConfirmPanel>());
-        Assert.True(Get<GameObject>(Panel<WithdrawSuccessPanel>(), "m_ObjNotInstance").activeSelf);
+        var success = Panel<WithdrawSuccessPanel>();
+        Assert.Equal((true, false), (Get<GameObject>(success, "m_ObjInstance").activeSelf, Get<GameObject>(success, "m_ObjNotInstance").activeSelf));
     }
 
     [Fact]
@@ -262,6 +263,9 @@ public class ScreenTests : GameTest
         shows(false);
         btns[0].Click();
         shows(true);
+        // a coupon pulled while the tab shows replaces the description with the list
+        TSingleton<PreRedeemServerHandler>.S.GetCashConponRequest("cash_coupon_1", "1", User.userId, "ticket_2", null);
+        Assert.Equal((true, false), (Get<GameObject>(groups[0], "m_ObjPettyGroup").activeSelf, Get<GameObject>(groups[0], "m_ObjPettyDesc").activeSelf));
         btns[2].Click();
         Step(3);
         Assert.Null(Panel<PreRedeemWithdrawPanel>());
@@ -280,6 +284,8 @@ public class ScreenTests : GameTest
         panel.SetImage(missing, "1223/none.png", true);
         Assert.Null(missing.sprite);
         Assert.Single(Directory.GetFiles(dir));
+        TSingleton<CacheImageMgr>.S.DownLoad(CreditHttpConfig.cdnUrl + "/remoteconf_files/img/preredeem/" + panel.RCPicture.bg_001, "bg", "Cache");
+        Assert.Equal(2, Directory.GetFiles(dir).Length);
 
         Server.Dispose();
         panel.SetImage(second, name, true);

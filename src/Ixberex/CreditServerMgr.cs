@@ -255,9 +255,8 @@ namespace Ixberex
                             }                            
                         }
                     }                    
-                    // This re-runs the code check after the branch above. So a non-zero code logs
-                    // and may open the outdated-client popup twice for the same response.
-                    if (IsResponeseCodeOk(data.code, data.msg) && data.data != null)
+                    // The code was checked, logged and handled above, so it is only compared here.
+                    if (data.code == 0 && data.data != null)
                     {
                         DataClassHandler<CreditLocalData>.data.SetPtCount(data.data.current_coin);
                         TSingleton<EventSystem>.S.Send<CreditEventID>(CreditEventID.OnCreditMissionVerified, data.data, showDouble);                            

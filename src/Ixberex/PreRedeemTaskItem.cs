@@ -97,6 +97,11 @@ namespace Ixberex {
             m_TxtBtnCD.gameObject.SetActive(curTaskState == TaskState.CountDown);
         }
 
+        // A destroyed row, as on a TaskCreat rebuild, stops its countdown.
+        void OnDestroy() {
+            CancleCD();
+        }
+
         void CancleCD() {
             if (m_CDTimer != -1) {
                 Timer.S.Cancel(m_CDTimer);

@@ -27,6 +27,11 @@ namespace SydaTia.Game
 			UpdateHeadImage(0, "");			
 		}
 
+		private void OnDestroy()
+		{
+			TSingleton<EventSystem>.S.UnRegister(CreditEventID.OnCreditUserInfoFetched, UpdateHeadImage);
+		}
+
 		private void UpdateHeadImage(int key, params object[] parm)
 		{
 			if (m_VxName != null)

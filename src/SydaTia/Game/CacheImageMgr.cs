@@ -87,7 +87,7 @@ namespace SydaTia.Game
 					{
 						for (int i = 0; i < m_DicNetCache[url].Count; i++)
 						{
-							m_DicNetCache[url][i](tex);
+							m_DicNetCache[url][i]?.Invoke(tex);
 						}
 
 						m_DicNetCache.Remove(url);
@@ -206,7 +206,7 @@ namespace SydaTia.Game
 			 		PlayerPrefs.SetString("fb_record_login_player_name", "");
 				}
 				
-				SetIcon(image, url);	
+				SetIcon(image, url, false, fileName);	
 			}
 		}
 

@@ -66,6 +66,11 @@ namespace SydaTia.Game
         private void CreatItem(int key, params object[] parm)
         {
             CreatItem();
+            // While this tab shows, the rebuilt items decide again between list and description.
+            if (m_ObjPettyGroup.activeSelf || m_ObjPettyDesc.activeSelf)
+            {
+                SwitchWithdrawType(WithdrawType);
+            }
         }
 
         public override void OnClose()

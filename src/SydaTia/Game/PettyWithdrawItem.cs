@@ -34,6 +34,15 @@ namespace SydaTia.Game
 			RefreshUI();
 		}
 
+        private void OnDestroy()
+        {
+            // The row's own material copy goes with the row.
+            if (m_MatIcon != null)
+            {
+                Destroy(m_MatIcon);
+            }
+        }
+
         private void RefreshUI()
         {
             m_TxtDesc.text = string.Format("{0}元小额提现券", m_CashCouponItem.ticket_value);

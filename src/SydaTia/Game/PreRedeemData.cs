@@ -343,7 +343,9 @@ namespace SydaTia.Game
 			var conf = TDPreRedeemTaskTable.GetData(typeId);
 			if (conf == null)
 			{
+				// A type with no table row keeps its type id and gets no button labels.
 				Log.e($"typeId = {typeId}");
+				conf = new TDPreRedeemTask { taskTypeId = typeId };
 			}
 			if (!GetDicItemData().ContainsKey(keyId))
 			{
@@ -692,6 +694,7 @@ namespace SydaTia.Game
 		{
 			if (m_IsInitCalculateReward)
 			{
+				m_IsInitCalculateReward = false;
 				CalcuNextRewardIndex();
 			}
 			

@@ -43,9 +43,15 @@ namespace SydaTia.Game
 
             TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("tips_back", "open");
 
-            // Registered on every Init and unregistered only in CloseSelf, so each open must end
-            // through CloseSelf to keep a single handler.
+            // Registered on every Init and unregistered in CloseSelf, or in OnDisable when the
+            // panel recycles the tip directly.
             TSingleton<EventSystem>.S.Register(EngineEventID.BackKeyDown, OnBackKeyDownEvent);
+        }
+
+        protected override void OnDisable()
+        {
+            base.OnDisable();
+            TSingleton<EventSystem>.S.UnRegister(EngineEventID.BackKeyDown, OnBackKeyDownEvent);
         }
 
         private void OnBackKeyDownEvent(int key, params object[] parms)

@@ -36,9 +36,9 @@ namespace SydaTia.Game
 
         void UpdateObj()
         {
-            // Exactly one object is active. A true flag shows m_ObjNotInstance.
-            m_ObjInstance.SetActive(!m_IsInstance);
-            m_ObjNotInstance.SetActive(m_IsInstance);
+            // Exactly one object is active. A true flag shows m_ObjInstance.
+            m_ObjInstance.SetActive(m_IsInstance);
+            m_ObjNotInstance.SetActive(!m_IsInstance);
         }
     }
 }
