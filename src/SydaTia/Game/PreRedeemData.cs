@@ -788,7 +788,7 @@ namespace SydaTia.Game
 
 
 			var reward = rConf.m_LstRcReward.Find(t => t.m_RewardId == node.m_RewardId);
-				if (reward.m_RewardType != 1)
+				if (reward.m_RewardType != (int)WheelRewardType.Coin)
 				{
 					Log.e($"rcReward.m_RewardType  = {reward.m_RewardType}  index = {index}");
 				}
@@ -839,7 +839,7 @@ namespace SydaTia.Game
 		}
 
 		/// <summary>
-		/// For rewards whose m_RewardType is 1, the state depends on fragments held against
+		/// For Coin rewards, the state depends on fragments held against
 		/// m_ClipSum. With ClipSum 10: 0–8 are local, 9 needs the server, 10 or more is unusable.
 		/// Other reward types are always local. An unknown node gives None.
 		/// </summary>
@@ -851,7 +851,7 @@ namespace SydaTia.Game
 			if (node != null)
 			{
 				var reward = rConf.m_LstRcReward.Find(t => t.m_RewardId == node.m_RewardId);
-				if (reward.m_RewardType == 1)
+				if (reward.m_RewardType == (int)WheelRewardType.Coin)
 				{
 					var rewardItemData = PreRedeemDataMgr.GetPreRedeemRewardData().GetRewardItemData(reward.m_OrderNo);
 					if (reward != null)

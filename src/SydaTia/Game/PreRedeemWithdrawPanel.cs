@@ -57,9 +57,9 @@ namespace SydaTia.Game
 			base.OnOpen();
 
 			int num = PreRedeemDataMgr.GetPreRedeemTicketData().m_LstCarryCash.Count;
-			m_TxtWithdraw[0].text = string.Format("小额提现券({0})", num);
+			m_TxtWithdraw[(int)WithdrawType.PettyWithdraw].text = string.Format("小额提现券({0})", num);
 			// The large-coupon count is fixed at zero here and never read from data.
-			m_TxtWithdraw[1].text = "大额提现券(0)";
+			m_TxtWithdraw[(int)WithdrawType.NormalWithdraw].text = "大额提现券(0)";
 
 
 			for (int i = 0; i < m_WithdrawGroup.Length; i++)

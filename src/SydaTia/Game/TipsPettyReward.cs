@@ -100,8 +100,8 @@ namespace SydaTia.Game
                 return t.m_RewardId == m_RewardId;
             });
 
-            // Only reward type 1 adds a fragment; other types give nothing here.
-            if (rewardD.m_RewardType == 1)
+            // Only a Coin reward adds a fragment; other types give nothing here.
+            if (rewardD.m_RewardType == (int)WheelRewardType.Coin)
             {
                 PreRedeemDataMgr.GetPreRedeemRewardData().AddCurClipSum(rewardD.m_OrderNo);
             }
