@@ -57,7 +57,7 @@ namespace Ixberex
             // only logged here.
             if (recvCode == CreditResponseDataCode.CODE_CLIENT_OUTDATED)
             {
-                TMonoSingleton<UIMgr>.S.OpenTopPanel<CreditUI>(CreditUI.CreditCommonPopPanel, null, string.Format("{0}", Uri.UnescapeDataString(msg)));
+                TMonoSingleton<UIMgr>.S.OpenTopPanel<CreditUI>(CreditUI.CreditCommonPopPanel, null, Uri.UnescapeDataString(msg));
             }
         }
 
@@ -487,7 +487,7 @@ namespace Ixberex
             }
             else
             {
-                TSingleton<FloatMessage>.S.ShowMsg(string.Format("你已经是老用户了"));
+                TSingleton<FloatMessage>.S.ShowMsg("你已经是老用户了");
             }
 		}
 

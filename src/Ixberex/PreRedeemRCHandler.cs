@@ -155,7 +155,7 @@ namespace Ixberex
                 }
                 // Counts the three prop types. With the defaults and after HandleRandomProp this
                 // gives slot 2. Before that, slot 2 still holds RandomProp and the list is empty.
-                if ((int)reward.m_RewardType == (int)WheelRewardType.Prop || (int)reward.m_RewardType == (int)WheelRewardType.RCPropChange || (int)reward.m_RewardType == (int)WheelRewardType.RCPropClear)
+                if (reward.m_RewardType == (int)WheelRewardType.Prop || reward.m_RewardType == (int)WheelRewardType.RCPropChange || reward.m_RewardType == (int)WheelRewardType.RCPropClear)
                 {
                     lst.Add(PreRedeemRCConf.m_lstRcWheelData[i].m_Id);
                 }

@@ -65,7 +65,7 @@ namespace Ixberex {
 
             List<PreRedeemRcTask> lstData = TSingleton<CreditRemoteConfMgr>.S.preRedeemRCHandler.PreRedeemRCConf.m_LstRcTask;
             for (int i = 0; i < lstData.Count; i++) {
-                var go = (GameObject)GameObject.Instantiate(m_ItemBase.gameObject);
+                var go = GameObject.Instantiate(m_ItemBase.gameObject);
                 var item = go.GetComponent<PreRedeemTaskItem>();
                 item.gameObject.SetActive(true);
                 item.transform.SetParent(m_TrsParent);

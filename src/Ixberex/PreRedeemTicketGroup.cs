@@ -54,7 +54,7 @@ namespace Ixberex {
             for (int i = 0; i < lstData.Count; i++) {
                 // Only Coin rewards become tickets. The defaults give six, for reward ids 1 to 6.
                 if (lstData[i].m_RewardType == (int)WheelRewardType.Coin) {
-                    var go = (GameObject)GameObject.Instantiate(m_ItemBase.gameObject);
+                    var go = GameObject.Instantiate(m_ItemBase.gameObject);
                     go.gameObject.SetActive(true);
                     go.transform.SetParent(m_TrsParent);
                     go.transform.ResetTrans();

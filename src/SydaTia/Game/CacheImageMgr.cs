@@ -234,7 +234,7 @@ namespace SydaTia.Game
         /// </summary>
         public void SetCashCouponIcon(Image image, string sum, bool nativesize = true, string fileName = "cache")
         {
-		    image.sprite = TMonoSingleton<GameplayMgr>.S.ResLoader.FindSprite("PreredeemSpritesData", "CashCoupon_" + sum.ToString());
+		    image.sprite = TMonoSingleton<GameplayMgr>.S.ResLoader.FindSprite("PreredeemSpritesData", "CashCoupon_" + sum);
 
 			if (nativesize) 
 			{

@@ -134,7 +134,7 @@ namespace SydaTia.Game
                                     m_CashCouponItem.SetUse();
                                     // The server's current_coin replaces the local coin count
                                     // instead of subtracting the cost locally.
-                                    DataClassHandler<CreditLocalData>.data.SetPtCount((BigInteger)(int)result.data.current_coin);
+                                    DataClassHandler<CreditLocalData>.data.SetPtCount((int)result.data.current_coin);
                                     TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("cash_conpon_withdraw_success", m_CashCouponItem.ticket_value.ToString());
                                     TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditWithdrawProgressed, false);
                                 }
