@@ -1,7 +1,6 @@
 using Ixberex;
 using UnityEngine;
 using UnityEngine.UI;
-using System;
 using System.Reflection;
 
 namespace SydaTia.Game
@@ -28,11 +27,10 @@ namespace SydaTia.Game
 
 			foreach (var btn in m_Btns)
 			{
-				Type dlgType = GetType();
 				// Each button is wired by reflection to a public method named "OnClick" plus the
 				// button's GameObject name. Renaming a button or one of those methods silently
 				// unbinds it, because a null method is ignored.
-				MethodInfo method = dlgType.GetMethod("OnClick" + btn.gameObject.name);
+				MethodInfo method = GetType().GetMethod("OnClick" + btn.gameObject.name);
 				btn.onClick.AddListener(() =>
 				{
 					if (method != null)
@@ -56,8 +54,7 @@ namespace SydaTia.Game
 		{
 			base.OnOpen();
 
-			int num = PreRedeemDataMgr.GetPreRedeemTicketData().m_LstCarryCash.Count;
-			m_TxtWithdraw[(int)WithdrawType.PettyWithdraw].text = string.Format("小额提现券({0})", num);
+			m_TxtWithdraw[(int)WithdrawType.PettyWithdraw].text = string.Format("小额提现券({0})", PreRedeemDataMgr.GetPreRedeemTicketData().m_LstCarryCash.Count);
 			// The large-coupon count is fixed at zero here and never read from data.
 			m_TxtWithdraw[(int)WithdrawType.NormalWithdraw].text = "大额提现券(0)";
 

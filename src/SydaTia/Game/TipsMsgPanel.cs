@@ -129,7 +129,6 @@ namespace SydaTia.Game
         private void InitTipsMessage()
         {
             m_TipsBase = new List<TipsBase>();
-            m_TipsBase.Clear();
         }
 
         /// <summary>

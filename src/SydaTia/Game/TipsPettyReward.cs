@@ -65,8 +65,6 @@ namespace SydaTia.Game
             base.Init(tipsMsgPanel, parm);
             m_RewardId = (int)parm[1];
 
-            // Clears the previous callback because pooled instances are reused.
-            m_Action = null;
             m_Action = (Action)parm[2];
 
             var rewardD = TSingleton<CreditRemoteConfMgr>.S.preRedeemRCHandler.PreRedeemRCConf.m_LstRcReward.Find(tag =>

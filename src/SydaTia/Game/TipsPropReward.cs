@@ -64,8 +64,6 @@ namespace SydaTia.Game
             base.Init(tipsMsgPanel, parm);
             m_RewardId = (WheelRewardType)parm[1];
 
-            // Cleared first because the pooled instance keeps the callback from its last use.
-            m_Action = null;
             m_Action = (Action)parm[2];
 
             var spriteName = "";

@@ -53,8 +53,7 @@ namespace SydaTia.Game
             base.Init(TipsMsgPanel, parm);
             // The start height is taken from the panel rect, not the child, on every Init.
             OriginChildY = m_TipsMsgPanel.transform.rectTransform().rect.y;
-            string txt = parm[1].ToString();
-            m_TxtSum.text = txt;
+            m_TxtSum.text = parm[1].ToString();
             
             HandleMove();
         }
