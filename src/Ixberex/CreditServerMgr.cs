@@ -35,7 +35,7 @@ namespace Ixberex
         /// Code 0 is the only success value. Every other code is routed to HandleCommonError before
         /// returning false, so callers need not report errors themselves.
         /// </summary>
-        private bool IsResponeseCodeOk(int code, string msg)
+        private bool IsResponseCodeOk(int code, string msg)
         {
             if (code == 0)
                 return true;
@@ -133,7 +133,7 @@ namespace Ixberex
             m_HttpHandler.RegisterGuest(appId, code, "wechat", (data) =>
             {
                 // handle user data
-                if (IsResponeseCodeOk(data.code, data.msg) && data.data != null)
+                if (IsResponseCodeOk(data.code, data.msg) && data.data != null)
                 {
                     DataClassHandler<CreditLocalData>.data.UpdateNetData(data.data);
 
@@ -176,12 +176,12 @@ namespace Ixberex
         }
 
         /// <summary>
-        /// A failed response is only reported through IsResponeseCodeOk. Local data is untouched
+        /// A failed response is only reported through IsResponseCodeOk. Local data is untouched
         /// and no event fires, so listeners see nothing.
         /// </summary>
         private void HandleUserData(CreditHttpPortData.UserDataReceive data)
         {
-            if (IsResponeseCodeOk(data.code, data.msg))
+            if (IsResponseCodeOk(data.code, data.msg))
             {
                 // handle user data
                 if (data.data != null)
@@ -215,7 +215,7 @@ namespace Ixberex
         //收到任务更新的数据
         private void UpdateMissions(CreditHttpPortData.Get_Mission_Info.DataReceive data)
         {
-            if (IsResponeseCodeOk(data.code, data.msg))
+            if (IsResponseCodeOk(data.code, data.msg))
             {
                 if (data.data != null)
                     TSingleton<EventSystem>.S.Send<CreditEventID>(CreditEventID.OnCreditMissionInfoFetched, data);
@@ -232,7 +232,7 @@ namespace Ixberex
                 (data) =>
                 {                   
                    
-                    if (!IsResponeseCodeOk(data.code, data.msg))
+                    if (!IsResponseCodeOk(data.code, data.msg))
                     {
                         // Failing submits of "first_bonus" or of ids holding both "day" and
                         // "_single" still advance a finished classic level. This is so a server
@@ -281,7 +281,7 @@ namespace Ixberex
                     // Unlike the event-based overload, this one never touches ClassicModeMgr on
                     // failure. It only forwards the code to CreditTaskMgr, and callback runs only
                     // on success with data.
-                    if (IsResponeseCodeOk(data.code, data.msg) && data.data != null)
+                    if (IsResponseCodeOk(data.code, data.msg) && data.data != null)
                     {
                         DataClassHandler<CreditLocalData>.data.SetPtCount(data.data.current_coin);
                         if (callback != null)
@@ -318,7 +318,7 @@ namespace Ixberex
                 {
                     // A failed or empty doubling result is dropped silently here: callback is
                     // never invoked, so callers must not wait on it.
-                    if (IsResponeseCodeOk(data.code, data.msg))
+                    if (IsResponseCodeOk(data.code, data.msg))
                     {
                         // handle user data
                         if (data.data != null)
@@ -344,7 +344,7 @@ namespace Ixberex
         //双倍领取结果
         private void HandleMissionRewardMultiple(CreditHttpPortData.Mission_Submit_Multi.DataReceive data)
         {
-            if (IsResponeseCodeOk(data.code, data.msg))
+            if (IsResponseCodeOk(data.code, data.msg))
             {
                 // handle user data
                 if (data.data != null)
@@ -361,7 +361,7 @@ namespace Ixberex
         //查询任务完成
         private void HandleCompletionCountQuery(CreditHttpPortData.Mission_Query.DataReceive data)
         {
-            if (IsResponeseCodeOk(data.code, data.msg))
+            if (IsResponseCodeOk(data.code, data.msg))
             {
                 // handle user data
                 if (data.data != null)
@@ -372,7 +372,7 @@ namespace Ixberex
         }
         private void HandleGlobalMissionQuery(CreditHttpPortData.Mission_Query.DataReceive data)
         {
-            if(IsResponeseCodeOk(data.code, data.msg))
+            if(IsResponseCodeOk(data.code, data.msg))
             {
                 if(data.data!=null)
                 {
@@ -415,7 +415,7 @@ namespace Ixberex
                 (data) =>
                 {
                     //handle user data
-                    if (IsResponeseCodeOk(data.code, data.msg))
+                    if (IsResponseCodeOk(data.code, data.msg))
                     {
                         if (data.data != null)
                         {
@@ -431,7 +431,7 @@ namespace Ixberex
         }
         private void HandleWithdraw(CreditHttpPortData.Withdraw_Request.DataReceive data)
         {
-            if (IsResponeseCodeOk(data.code, data.msg))
+            if (IsResponseCodeOk(data.code, data.msg))
             {
                 // handle user data
                 if (data.data != null)
@@ -444,7 +444,7 @@ namespace Ixberex
 
         private void RefreshWithdrawInfo(CreditHttpPortData.Get_Withdraw_Info.DataReceive data)
         {
-            if (IsResponeseCodeOk(data.code, data.msg))
+            if (IsResponseCodeOk(data.code, data.msg))
             {
                 if (data.data != null)
                 {
@@ -477,7 +477,7 @@ namespace Ixberex
         {
             // Any failure, including a network or code error, shows the "already an old user"
             // message, not only a real duplicate binding.
-            if (IsResponeseCodeOk(data.code, data.msg) && data.data != null)
+            if (IsResponseCodeOk(data.code, data.msg) && data.data != null)
             {
                 // The coin total from the nested user object is preferred, and current_coin is
                 // used only when user is absent.
@@ -493,7 +493,7 @@ namespace Ixberex
 
         private void HandleGetInviteRecord(CreditHttpPortData.Get_Invitation_Record.DataReceive data)
         {
-            if (IsResponeseCodeOk(data.code, data.msg))
+            if (IsResponseCodeOk(data.code, data.msg))
             {
                 if (data.data != null)
                 {

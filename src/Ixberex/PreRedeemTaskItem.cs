@@ -57,7 +57,7 @@ namespace Ixberex {
 
         void RefreshItemInfo() {
             // 更新CD
-            CancleCD();
+            CancelCD();
             TaskState curTaskState = GetTaskState();
 
             string imgPath = "";
@@ -99,10 +99,10 @@ namespace Ixberex {
 
         // A destroyed row, as on a TaskCreat rebuild, stops its countdown.
         void OnDestroy() {
-            CancleCD();
+            CancelCD();
         }
 
-        void CancleCD() {
+        void CancelCD() {
             if (m_CDTimer != -1) {
                 Timer.S.Cancel(m_CDTimer);
                 m_CDTimer = -1;

@@ -825,17 +825,17 @@ namespace SydaTia.Game
 
 			int index = RandomHelper.Range(0, sum);
 			int cur = 0;
-			int reslut = 0;
+			int result = 0;
 			foreach (var item in dic)
 			{
 				cur += item.Value;
 				if ( index < cur)
 				{
-					reslut = item.Key;
+					result = item.Key;
 					break;
 				}
 			}
-			return reslut;
+			return result;
 		}
 
 		/// <summary>

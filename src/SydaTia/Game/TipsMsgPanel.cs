@@ -155,7 +155,7 @@ namespace SydaTia.Game
                 GameObjectPoolMgr.S.Recycle(tipsBase.gameObject);
             }
         }
-        public void Recycle(TipsType tpye)
+        public void Recycle(TipsType type)
         {
             if (m_TipsBase != null)
             {
@@ -163,7 +163,7 @@ namespace SydaTia.Game
                 // during the loop.
                 for (int i = m_TipsBase.Count - 1; i >= 0; i--)
                 {
-                    if (m_TipsBase[i].TipsItemType == tpye)
+                    if (m_TipsBase[i].TipsItemType == type)
                     {
                         m_TipsBase[i].RecycleSelf();
                     }

@@ -35,7 +35,7 @@ namespace SydaTia.Game
             // black.
             m_Bg.color = new Color(0, 0, 0, args.Length > 1 ? 0 : 0.4f);
             // Clears timers and tweens from a previous use before new ones start.
-            CancleTimer();
+            CancelTimer();
             DOKillChildTrs();
             m_TrsParent.DOKill();
             m_TrsParent.DOLocalRotate(new Vector3(0, 0, 360), 2, RotateMode.LocalAxisAdd).SetLoops(-1);
@@ -51,7 +51,7 @@ namespace SydaTia.Game
             }
         }
 
-        void CancleTimer()
+        void CancelTimer()
         {
             if (m_Timers != -1)
             {
@@ -76,7 +76,7 @@ namespace SydaTia.Game
         {
             // The repeating timer and endless loops must be stopped, or they keep running on the
             // pooled object.
-            CancleTimer();
+            CancelTimer();
             DOKillChildTrs();
             m_TrsParent.DOKill();
             base.RecycleSelf();

@@ -18,7 +18,7 @@ namespace SydaTia.Game
         [SerializeField] Button m_BtnHttp;
 
         private Action<string, string> m_Action;
-        private WithdrawType m_WithdrawTyp = WithdrawType.NormalWithdraw;
+        private WithdrawType m_WithdrawType = WithdrawType.NormalWithdraw;
         private string m_MissionId;
 
         private Action m_WithDrawAction;
@@ -49,7 +49,7 @@ namespace SydaTia.Game
 
             if (args.Length >= 2)
             {
-                m_WithdrawTyp = (WithdrawType)args[1];
+                m_WithdrawType = (WithdrawType)args[1];
             }
 
             if (args.Length >= 3)
@@ -107,7 +107,7 @@ namespace SydaTia.Game
 
         void SubmitMission()
         {
-            if (m_WithdrawTyp == WithdrawType.NormalWithdraw)
+            if (m_WithdrawType == WithdrawType.NormalWithdraw)
             {
                 DataAnalysisMgr.S.CustomEvent("saverification_popup_click");
                 if (m_WithDrawAction != null)
