@@ -76,10 +76,10 @@ namespace Ixberex {
                         int curOffset = m_RedeemTaskItemData.GetCDOffset();
                         // Showing zero or less calls RefreshItemInfo again through SetCDShow.
                         SetCDShow(curOffset);
-                        // Each tick shows curOffset minus the timer's count a.
+                        // Each tick shows curOffset minus the tick count.
                         if (curOffset > 0)
-                            m_CDTimer = Timer.S.Post2Really(a => {
-                                SetCDShow(curOffset - a);
+                            m_CDTimer = Timer.S.Post2Really(tick => {
+                                SetCDShow(curOffset - tick);
                             }, 1, curOffset);
                         imgPath = m_Panel.RCPicture.task_item_countdown;
                         break;

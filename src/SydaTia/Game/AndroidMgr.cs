@@ -20,18 +20,18 @@ namespace SydaTia.Game
 
 		public void test() 
 		{
-			System.Collections.Generic.Dictionary<string, object> s = new System.Collections.Generic.Dictionary<string, object>();
-			s.Add("test01", "test01111");
-			s.Add("test02", "test0222");
+			System.Collections.Generic.Dictionary<string, object> dic = new System.Collections.Generic.Dictionary<string, object>();
+			dic.Add("test01", "test01111");
+			dic.Add("test02", "test0222");
 
 			// This round-trips a dictionary through LitJson to check that its keys map onto
 			// testclass fields by name.
-			testclass clas1 = LitJson.JsonMapper.ToObject<testclass>(LitJson.JsonMapper.ToJson(s));
+			testclass obj = LitJson.JsonMapper.ToObject<testclass>(LitJson.JsonMapper.ToJson(dic));
 
-			Ixberex.Log.e((clas1 == null));
+			Ixberex.Log.e((obj == null));
 
-			if (clas1 != null) 
-				Ixberex.Log.e("clas.test01  =  " + clas1.test01);
+			if (obj != null) 
+				Ixberex.Log.e("clas.test01  =  " + obj.test01);
 		}
 	}
 

@@ -11,7 +11,7 @@ namespace SydaTia.Game
     public class HttpAppInit : MonoBehaviour
     {
         int m_TimeInterval = 60;
-        float tempTime = 0;
+        float m_ElapsedTime = 0;
         void Awake()
         {
             DontDestroyOnLoad(gameObject);
@@ -34,10 +34,10 @@ namespace SydaTia.Game
 
         void LateUpdate()
         {
-            tempTime += Time.unscaledDeltaTime;
-            if (tempTime >= m_TimeInterval)
+            m_ElapsedTime += Time.unscaledDeltaTime;
+            if (m_ElapsedTime >= m_TimeInterval)
             {
-                tempTime = 0;
+                m_ElapsedTime = 0;
                 TSingleton<HttpRequest>.S.InitDataPull();
             }
         }

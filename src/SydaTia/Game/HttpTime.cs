@@ -127,14 +127,14 @@ namespace SydaTia.Game
 
         public bool IsHasInternet()
         {
-            bool k = (Application.internetReachability != NetworkReachability.NotReachable);
+            bool isReachable = (Application.internetReachability != NetworkReachability.NotReachable);
 
-            if (!k)
+            if (!isReachable)
             {
                 TSingleton<FloatMessage>.S.ShowMsg("网络出小差了～～～");
             }
 
-            return k;
+            return isReachable;
         }
 
         /// <summary>

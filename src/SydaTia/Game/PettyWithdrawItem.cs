@@ -58,14 +58,14 @@ namespace SydaTia.Game
 
             // The window runs from the start of the first day up to the end of the last day, and
             // both bounds are compared as second timestamps.
-            long endTime1 = long.Parse(UtilTools.GetTimeEndTsByType(TimeType.Day, endTime));
-            long nowTime1 = long.Parse(TSingleton<HttpTime>.S.TimeStamp());
+            long endTimestamp = long.Parse(UtilTools.GetTimeEndTsByType(TimeType.Day, endTime));
+            long nowTimestamp = long.Parse(TSingleton<HttpTime>.S.TimeStamp());
 
-            long startTime1 = long.Parse(UtilTools.GetTimeStartTsByType(TimeType.Day, startTime));
+            long startTimestamp = long.Parse(UtilTools.GetTimeStartTsByType(TimeType.Day, startTime));
 
             string spriteName;
 
-            if ((nowTime1 - startTime1) >= 0 && (nowTime1 - endTime1) < 0)
+            if ((nowTimestamp - startTimestamp) >= 0 && (nowTimestamp - endTimestamp) < 0)
             {
                 m_TxtBtn.text = (m_CashCouponItem.is_used ? "已使用" : "立即使用");
                 spriteName = m_CashCouponItem.is_used ? "tixian_ann_shiyong" : "tixian_ann_liji";
@@ -79,7 +79,7 @@ namespace SydaTia.Game
             {
                 // Outside the window the label tells a not-yet-started coupon apart from an
                 // expired one, and the button stays disabled either way.
-                bool isNotStarted = ((nowTime1 - startTime1) < 0);
+                bool isNotStarted = ((nowTimestamp - startTimestamp) < 0);
                 m_TxtBtn.text = (m_CashCouponItem.is_used ? "已使用" : (isNotStarted ? "未到期" : "已经过期"));
                 spriteName = m_CashCouponItem.is_used ? "tixian_ann_shiyong" : "tixian_ann_hui";
                 m_BtnOK.interactable = false;
@@ -98,12 +98,12 @@ namespace SydaTia.Game
             DateTime endTime = Convert.ToDateTime(m_CashCouponItem.valid_to).AddDays(-1);
             DateTime startTime = Convert.ToDateTime(m_CashCouponItem.valid_from);
 
-            long endTime1 = long.Parse(UtilTools.GetTimeEndTsByType(TimeType.Day, endTime));
-            long nowTime1 = long.Parse(TSingleton<HttpTime>.S.TimeStamp());
+            long endTimestamp = long.Parse(UtilTools.GetTimeEndTsByType(TimeType.Day, endTime));
+            long nowTimestamp = long.Parse(TSingleton<HttpTime>.S.TimeStamp());
 
-            long startTime1 = long.Parse(UtilTools.GetTimeStartTsByType(TimeType.Day, startTime));
+            long startTimestamp = long.Parse(UtilTools.GetTimeStartTsByType(TimeType.Day, startTime));
 
-            if ((nowTime1 - startTime1) >= 0 && (nowTime1 - endTime1) < 0)
+            if ((nowTimestamp - startTimestamp) >= 0 && (nowTimestamp - endTimestamp) < 0)
             {
                 if (m_CashCouponItem.is_used)
                 {

@@ -716,10 +716,10 @@ namespace SydaTia.Game
 		/// </summary>
 		public void CalcuNextRewardIndex()
 		{
-			var lstDic = TSingleton<CreditRemoteConfMgr>.S.preRedeemRCHandler.GetRcWheelNodeIdData(WheelRewardType.Gift);
-			lstDic.AddRange(TSingleton<CreditRemoteConfMgr>.S.preRedeemRCHandler.GetRcWheelNodePropIdData());
+			var lstNodeId = TSingleton<CreditRemoteConfMgr>.S.preRedeemRCHandler.GetRcWheelNodeIdData(WheelRewardType.Gift);
+			lstNodeId.AddRange(TSingleton<CreditRemoteConfMgr>.S.preRedeemRCHandler.GetRcWheelNodePropIdData());
 
-			m_NextRewardIndex = lstDic[RandomHelper.Range(0, lstDic.Count)];
+			m_NextRewardIndex = lstNodeId[RandomHelper.Range(0, lstNodeId.Count)];
 			var wheelRewardData = TDPreRedeemWheelRewardTable.GetWheelReward(m_WheelRotSumToday + 1);
 			if (wheelRewardData != null)
 			{

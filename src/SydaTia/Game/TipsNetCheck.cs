@@ -36,9 +36,9 @@ namespace SydaTia.Game
             });
         }
 
-        public override void Init(TipsMsgPanel TipsMsgPanel, params object[] parm)
+        public override void Init(TipsMsgPanel tipsMsgPanel, params object[] parm)
         {
-            base.Init(TipsMsgPanel, parm);
+            base.Init(tipsMsgPanel, parm);
             SetScaleChange(m_TrsScale, 0, 1, null);
 
             TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("tips_back", "open");

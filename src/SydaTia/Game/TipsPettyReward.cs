@@ -67,17 +67,17 @@ namespace SydaTia.Game
 
             m_Action = (Action)parm[2];
 
-            var rewardD = TSingleton<CreditRemoteConfMgr>.S.preRedeemRCHandler.PreRedeemRCConf.m_LstRcReward.Find(tag =>
+            var reward = TSingleton<CreditRemoteConfMgr>.S.preRedeemRCHandler.PreRedeemRCConf.m_LstRcReward.Find(t =>
             {
-                return tag.m_RewardId == m_RewardId;
+                return t.m_RewardId == m_RewardId;
             });
 
-            if (rewardD != null)
+            if (reward != null)
             {
-                var rewardI = PreRedeemDataMgr.GetPreRedeemRewardData().GetRewardItemData(rewardD.m_OrderNo);
-                TSingleton<CacheImageMgr>.S.SetCashCouponIcon(m_ImgIcons, rewardI.m_Value.ToString());
-                m_TxtDesc.text = string.Format("恭喜获得{0}元小额提现券碎片", rewardI.m_Value);
-                m_TxtSum.text = string.Format("已有该碎片:<color=#ff0000ff>{0}</color>", rewardI.m_CurClipSum);
+                var rewardItemData = PreRedeemDataMgr.GetPreRedeemRewardData().GetRewardItemData(reward.m_OrderNo);
+                TSingleton<CacheImageMgr>.S.SetCashCouponIcon(m_ImgIcons, rewardItemData.m_Value.ToString());
+                m_TxtDesc.text = string.Format("恭喜获得{0}元小额提现券碎片", rewardItemData.m_Value);
+                m_TxtSum.text = string.Format("已有该碎片:<color=#ff0000ff>{0}</color>", rewardItemData.m_CurClipSum);
                 m_AdView.ShowAd(0, -70, AdPosition.Bottom);
                 HandleCloseBtn();
             }
@@ -93,15 +93,15 @@ namespace SydaTia.Game
         
         void GiveReward()
         {
-            var rewardD = TSingleton<CreditRemoteConfMgr>.S.preRedeemRCHandler.PreRedeemRCConf.m_LstRcReward.Find(t =>
+            var reward = TSingleton<CreditRemoteConfMgr>.S.preRedeemRCHandler.PreRedeemRCConf.m_LstRcReward.Find(t =>
             {
                 return t.m_RewardId == m_RewardId;
             });
 
             // Only a Coin reward adds a fragment; other types give nothing here.
-            if (rewardD.m_RewardType == (int)WheelRewardType.Coin)
+            if (reward.m_RewardType == (int)WheelRewardType.Coin)
             {
-                PreRedeemDataMgr.GetPreRedeemRewardData().AddCurClipSum(rewardD.m_OrderNo);
+                PreRedeemDataMgr.GetPreRedeemRewardData().AddCurClipSum(reward.m_OrderNo);
             }
         }
         protected override void OnEnable()

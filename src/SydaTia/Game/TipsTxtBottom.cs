@@ -43,14 +43,14 @@ namespace SydaTia.Game
         {
         }
 
-        public override void Init(TipsMsgPanel TipsMsgPanel, params object[] parm)
+        public override void Init(TipsMsgPanel tipsMsgPanel, params object[] parm)
         {
             if (!m_IsInit)
             {
                 Awake();
             }
             
-            base.Init(TipsMsgPanel, parm);
+            base.Init(tipsMsgPanel, parm);
             // The start height is taken from the panel rect, not the child, on every Init.
             OriginChildY = m_TipsMsgPanel.transform.rectTransform().rect.y;
             m_TxtSum.text = parm[1].ToString();

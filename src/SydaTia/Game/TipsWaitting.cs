@@ -20,16 +20,16 @@ namespace SydaTia.Game
         [SerializeField]
         Image m_Bg;
 
-        private int m_Timers = -1;
+        private int m_Timer = -1;
 
         protected override void Awake()
         {
             base.Awake();
         }
 
-        public override void Init(TipsMsgPanel TipsMsgPanel, params object[] args)
+        public override void Init(TipsMsgPanel tipsMsgPanel, params object[] args)
         {
-            base.Init(TipsMsgPanel, args);
+            base.Init(tipsMsgPanel, args);
 
             // Any extra argument makes the backdrop fully transparent; otherwise it uses 40%
             // black.
@@ -40,7 +40,7 @@ namespace SydaTia.Game
             m_TrsParent.DOKill();
             m_TrsParent.DOLocalRotate(new Vector3(0, 0, 360), 2, RotateMode.LocalAxisAdd).SetLoops(-1);
             SetChildRot(0);
-            m_Timers = Ixberex.Timer.S.Post2Scale(SetChildRot, 2.4f, -1);
+            m_Timer = Ixberex.Timer.S.Post2Scale(SetChildRot, 2.4f, -1);
         }
 
         void DOKillChildTrs()
@@ -53,14 +53,14 @@ namespace SydaTia.Game
 
         void CancelTimer()
         {
-            if (m_Timers != -1)
+            if (m_Timer != -1)
             {
-                Timer.S.Cancel(m_Timers);
-                m_Timers = -1;
+                Timer.S.Cancel(m_Timer);
+                m_Timer = -1;
             }
         }
 
-        void SetChildRot(int a)
+        void SetChildRot(int tick)
         {
             float delayTime = 0;
             DOKillChildTrs();
