@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace QuickEngine.Extensions
 {
-    public static class DictionaryExtenstions
+    public static class DictionaryExtensions
     {
         public static bool TryAddKey<K, V>(this Dictionary<K, V> dictionary, K key, V value)
         {
